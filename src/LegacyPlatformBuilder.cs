@@ -133,6 +133,8 @@ public class LegacyPlatformBuilder
 		{
 			GameObject lastPoint = points[points.Count - 1];
 			int lastID = lastPoint.GetComponent<PlatformPoint>().pointID;
+			// The former last point now has a successor, so it may start a curve.
+			lastPoint.GetComponent<PlatformPoint>().IsLast = false;
 			
 			// New IDs continue from the highest sorted ID, so gaps left by deleted points are not
 			// reused.

@@ -89,7 +89,7 @@ public class PlatformBuilder : MonoBehaviour {
 	public bool modifyVectorPoints = false;
 	[HideInInspector]
 	[SerializeField]
-	bool modifyVectorPointsDirty = true;
+	bool modifyVectorPointsDirty = false;
 
 	[SerializeField]
 	[HideInInspector]
