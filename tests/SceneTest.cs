@@ -18,4 +18,28 @@ public abstract class SceneTest {
 		go.SendMessage( "Start" );
 		return pb;
 	}
+
+	protected static PlatformBuilder PlatformWithPoints( int count ) {
+		PlatformBuilder pb = StartPlatform();
+		for ( int i = 0; i < count; i++ ) {
+			pb.AddPoint();
+		}
+		return pb;
+	}
+
+	// A platform with a MeshFilter but no mesh, whose points are stored as hidden data.
+	protected static PlatformBuilder HiddenPlatform( string name, int count ) {
+		GameObject go = new GameObject( name );
+		go.AddComponent<MeshFilter>();
+		PlatformBuilder pb = go.AddComponent<PlatformBuilder>();
+		for ( int i = 0; i < count; i++ ) {
+			pb.points.Add( new PlatformBuilder.Point( i, "Ground_" + i, Vector3.right * 5 * i, false, null ) );
+		}
+		pb.hidePoints = true;
+		return pb;
+	}
+
+	protected static PlatformPoint Point( PlatformBuilder pb, int index ) {
+		return pb.GetIndividualPoints()[index].GetComponent<PlatformPoint>();
+	}
 }
