@@ -33,7 +33,7 @@ namespace UnityEngine {
 				Vector3[] v = ci.mesh.vertices;
 				int offset = verts.Count;
 				verts.AddRange( useMatrices ? v.Select( p => ci.transform.MultiplyPoint( p ) ) : v );
-				uvs.AddRange( ci.mesh.uv.Length == v.Length ? ci.mesh.uv : new Vector2[v.Length] );
+				uvs.AddRange( ci.mesh.uv );
 				subs.Add( ci.mesh.triangles.Select( t => t + offset ).ToArray() );
 			}
 			vertexArray = verts.ToArray();
