@@ -842,7 +842,7 @@ public class LegacyPlatformBuilder
 		
 		if(duplicateNameFound)
 		{
-			bool hideFound = false;
+			List<PlatformBuilder> hidden = new List<PlatformBuilder>();
 			
 			for(int i = 0; i < objectsWithSameName.Count; i++)
 			{
@@ -853,7 +853,7 @@ public class LegacyPlatformBuilder
 					objectsWithSameName[i].hidePoints = false;
 					objectsWithSameName[i].UpdatePoints();
 					
-					hideFound = true;
+					hidden.Add(objectsWithSameName[i]);
 				}
 			}
 
@@ -872,7 +872,7 @@ public class LegacyPlatformBuilder
 			
 			for(int i = 0; i < objectsWithSameName.Count; i++)
 			{
-				if(hideFound)
+				if(hidden.Contains(objectsWithSameName[i]))
 				{
 					objectsWithSameName[i].hidePoints = true;
 					objectsWithSameName[i].UpdatePoints();

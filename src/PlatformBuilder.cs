@@ -185,7 +185,9 @@ public class PlatformBuilder : MonoBehaviour {
 	public void UpdateModifyVectorPoints(){
 		int i = 0;
 		if ( platform.handles == null ) {
-			// With no handles container, vertex editing is switched off instead of failing.
+			// With no handles container, vertex editing is switched off instead of failing; one left
+			// from before the wrapper was recreated is picked up, so switching off destroys it.
+			platform.handles = transform.FindChild ("Handles");
 			modifyVectorPoints = false;
 		}
 		else {

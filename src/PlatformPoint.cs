@@ -98,11 +98,12 @@ public class PlatformPoint : MonoBehaviour {
 
 	public void LoadHandles( bool isNextPoint ) {
 		BezierHandle handle = GetHandle ();
-		// A bezier point gets an outgoing handle; otherwise a point that follows a bezier point
-		// gets only the incoming one.
+		// A bezier point gets an outgoing handle, and a point that follows a bezier point gets an
+		// incoming one; a point can be both.
 		if ( IsBezier ) {
 			this.AddStartHandle (handle.start);
-		} else if ( isNextPoint ) {
+		}
+		if ( isNextPoint ) {
 			this.AddEndHandle (handle.end);
 		}
 	}

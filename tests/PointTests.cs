@@ -47,11 +47,14 @@ public class PointTests : SceneTest {
 	}
 
 	[Fact]
-	public void FirstAndLastPointsRefuseTheirOuterHandles() {
-		PlatformBuilder pb = PlatformWithPoints( 2 );
-		PlatformPoint first = Point( pb, 0 ), last = Point( pb, 1 );
+	public void NextPointsLoadTheirIncomingHandleAndFirstAndLastRefuseTheirOuterOnes() {
+		PlatformBuilder pb = PlatformWithPoints( 3 );
+		PlatformPoint first = Point( pb, 0 ), middle = Point( pb, 1 ), last = Point( pb, 2 );
 		first.CheckForFirstOrLast();
 		last.CheckForFirstOrLast();
+		middle.IsBezier = true;
+		middle.LoadHandles( true );
+		Assert.True( middle.Handle.startTangent && middle.Handle.endTangent );
 
 		first.AddEndHandle( Vector3.zero );
 		last.AddStartHandle( Vector3.zero );

@@ -13,9 +13,10 @@ public class StartTests : SceneTest {
 		Assert.Equal( "Platform_0", copy.name );
 		foreach ( PlatformBuilder pb in new[] { first, copy } ) {
 			Assert.Equal( 6, pb.GetComponent<MeshFilter>().sharedMesh.subMeshCount );
-			Assert.Equal( 2, pb.points.Count );
-			Assert.Empty( pb.GetIndividualPoints() );
 		}
+		Assert.Equal( 2, first.GetIndividualPoints().Count );
+		Assert.Equal( 2, copy.points.Count );
+		Assert.Empty( copy.GetIndividualPoints() );
 	}
 
 	[Fact]
