@@ -5,7 +5,7 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class LegacyPlatformBuilder
 {	
-	public PlatformBuilder c;
+	public PlatformBuilder builder;
 	
 	public Transform transform;
 
@@ -28,9 +28,9 @@ public class LegacyPlatformBuilder
 
 	public virtual void Start()
 	{
-		// The transform is taken from the owning PlatformBuilder, so c must be set before Start
-		// runs.
-		transform = c.transform;
+		// The transform is taken from the owning PlatformBuilder, so builder must be set before
+		// Start runs.
+		transform = builder.transform;
 
 		// Duplicate names are resolved before the mesh check, so a copied platform is renamed and
 		// rebuilt first.
@@ -153,11 +153,11 @@ public class LegacyPlatformBuilder
 	{
 		// Hiding turns the child point objects into serialized Point data and destroys the
 		// objects; showing rebuilds them from that data.
-		if(c.hidePoints)
+		if(builder.hidePoints)
 		{
 			List<GameObject> points = GetIndividualPoints();
 			List<GameObject> pointsToDestroy = new List<GameObject>();
-			c.points = new List<PlatformBuilder.Point>();
+			builder.points = new List<PlatformBuilder.Point>();
 			
 			foreach(GameObject point in points)
 			{
@@ -166,7 +166,7 @@ public class LegacyPlatformBuilder
 				PlatformPoint.BezierHandle handle = plPoint.GetHandle();
 
 				PlatformBuilder.Point newPoint = new PlatformBuilder.Point(plPoint.pointID, point.name, point.transform.localPosition, plPoint.IsBezier, handle);
-				c.points.Add(newPoint);
+				builder.points.Add(newPoint);
 
 				pointsToDestroy.Add(point);
 			}
@@ -174,13 +174,13 @@ public class LegacyPlatformBuilder
 			foreach(GameObject point in pointsToDestroy)
 				GameObject.DestroyImmediate(point);
 		}
-		else if(!c.hidePoints)
+		else if(!builder.hidePoints)
 		{
 			// Tracks whether the previous point began a curve, so the current point knows whether
 			// to load the end handle that closes it.
 			bool lastPointWasBezier = false;
 
-			foreach(PlatformBuilder.Point p in c.points)
+			foreach(PlatformBuilder.Point p in builder.points)
 			{
 				GameObject point = PlatformPoint.CreatePoint(p.ID, transform);
 				point.name = p.Name;
@@ -213,14 +213,14 @@ public class LegacyPlatformBuilder
 
 			// Once the objects are rebuilt the stored list is cleared, so the scene objects are
 			// the only copy of the points.
-			c.points = null;
+			builder.points = null;
 		}
 	}
 
 	public void ClearMesh()
 	{
-		MeshFilter mf = c.GetComponent<MeshFilter>();
-		MeshCollider mc = c.GetComponent<MeshCollider>();
+		MeshFilter mf = builder.GetComponent<MeshFilter>();
+		MeshCollider mc = builder.GetComponent<MeshCollider>();
 
 		if(mf != null && mf.sharedMesh != null)
 		{
@@ -285,8 +285,8 @@ public class LegacyPlatformBuilder
 			// Offsets that form the box cross-section, relative to each path point: top edge at
 			// zero, depth toward -Z and height toward -Y.
 			Vector3 bottomFrontRight = Vector3.zero;
-			Vector3 backTopRight = Vector3.back * c.depth;
-			Vector3 frontBottomLeft = Vector3.down * c.height;
+			Vector3 backTopRight = Vector3.back * builder.depth;
+			Vector3 frontBottomLeft = Vector3.down * builder.height;
 			Vector3 frontTopRight = frontBottomLeft + backTopRight;
 
 			Mesh[] foliageMeshes = null;
@@ -377,7 +377,7 @@ public class LegacyPlatformBuilder
 			CombineInstance[] combine;
 			// 6 solid parts, plus 13 foliage meshes (4 side pieces at each end plus 5 overhang
 			// meshes), gives 19.
-			if(c.includeFoliage)
+			if(builder.includeFoliage)
 				combine = new CombineInstance[19];
 			else
 				combine = new CombineInstance[6];
@@ -400,9 +400,9 @@ public class LegacyPlatformBuilder
 			combine[5].mesh = endCap;
 			combine[5].transform = transform.worldToLocalMatrix;
 
-			if(c.includeFoliage)
+			if(builder.includeFoliage)
 			{
-				foliageMeshes = GenerateFoliageOverhang(transform, localSpaceTransform, pointsList, backTopRight, c.foliageDepth, c.foliageHeight, c.height, c.depth);
+				foliageMeshes = GenerateFoliageOverhang(transform, localSpaceTransform, pointsList, backTopRight, builder.foliageDepth, builder.foliageHeight, builder.height, builder.depth);
 
 				for(int i = 0; i < foliageMeshes.Length; i++)
 				{
@@ -443,7 +443,7 @@ public class LegacyPlatformBuilder
 			GameObject.DestroyImmediate(bottomMesh);
 			GameObject.DestroyImmediate(endCap);
 
-			if(c.includeFoliage)
+			if(builder.includeFoliage)
 			{
 				foreach(Mesh m in foliageMeshes)
 				{
@@ -716,27 +716,27 @@ public class LegacyPlatformBuilder
 
 	public void UpdateRenderer()
 	{
-		if(c.includeRenderer && c.GetComponent<MeshFilter>() != null)
+		if(builder.includeRenderer && builder.GetComponent<MeshFilter>() != null)
 		{ 
-			c.mRenderer = c.GetComponent<MeshRenderer>();
+			builder.mRenderer = builder.GetComponent<MeshRenderer>();
 
-			if(c.mRenderer == null)
-				c.mRenderer = c.gameObject.AddComponent<MeshRenderer>();
+			if(builder.mRenderer == null)
+				builder.mRenderer = builder.gameObject.AddComponent<MeshRenderer>();
 
-			c.mRenderer.enabled = true;
+			builder.mRenderer.enabled = true;
 			int size = 6;
 
-			if(c.includeFoliage)
+			if(builder.includeFoliage)
 				size = 19;
 
 			List<Material> materials = new List<Material>(size);
 			
-			Material foliageMat = c.foliageMaterialObj as Material;
-			Material defaultMat = c.defaultMaterialObj as Material;
+			Material foliageMat = builder.foliageMaterialObj as Material;
+			Material defaultMat = builder.defaultMaterialObj as Material;
 			
 			// With foliage, submesh 1 (the top) and every submesh from 6 up take the foliage
 			// material; all others take the default material.
-			bool addFoliage = c.includeFoliage;
+			bool addFoliage = builder.includeFoliage;
 			
 			for(int i = 0; i < size; i++)
 			{
@@ -744,42 +744,42 @@ public class LegacyPlatformBuilder
 					if(i == 1 || i >=6) {
 						// A new material is applied only when its dirty flag is set; otherwise the
 						// slot keeps its existing material.
-						if(foliageMat != null && (c.foliageMaterialDirty || c.includeFoliageDirty))
+						if(foliageMat != null && (builder.foliageMaterialDirty || builder.includeFoliageDirty))
 								materials.Add(foliageMat);
-						else if(i< c.mRenderer.sharedMaterials.Length) 
-								materials.Add(c.mRenderer.sharedMaterials[i]);
+						else if(i< builder.mRenderer.sharedMaterials.Length) 
+								materials.Add(builder.mRenderer.sharedMaterials[i]);
 						else materials.Add(null);
 
 					} else {
-						if(defaultMat != null && (c.defaultMaterialDirty || c.includeFoliageDirty))
+						if(defaultMat != null && (builder.defaultMaterialDirty || builder.includeFoliageDirty))
 								materials.Add(defaultMat);
-						else if(i < c.mRenderer.sharedMaterials.Length) 
-								materials.Add(c.mRenderer.sharedMaterials[i]);
+						else if(i < builder.mRenderer.sharedMaterials.Length) 
+								materials.Add(builder.mRenderer.sharedMaterials[i]);
 						else materials.Add(null);
 					}
-				} else if(c.defaultMaterialDirty || c.includeFoliageDirty) {
-					if(defaultMat != null && (c.defaultMaterialDirty || c.includeFoliageDirty))
+				} else if(builder.defaultMaterialDirty || builder.includeFoliageDirty) {
+					if(defaultMat != null && (builder.defaultMaterialDirty || builder.includeFoliageDirty))
 							materials.Add(defaultMat);
-					else if(i < c.mRenderer.sharedMaterials.Length) 
-							materials.Add(c.mRenderer.sharedMaterials[i]);
+					else if(i < builder.mRenderer.sharedMaterials.Length) 
+							materials.Add(builder.mRenderer.sharedMaterials[i]);
 					else materials.Add(null);
 				}
 			}
 			
 			if(materials.Count > 0) {
-				c.mRenderer.sharedMaterials = materials.ToArray();
-			} else if(c.mRenderer.sharedMaterials.Length < 6) {
-					if(c.includeFoliage)
-						c.mRenderer.sharedMaterials = new Material[7];
+				builder.mRenderer.sharedMaterials = materials.ToArray();
+			} else if(builder.mRenderer.sharedMaterials.Length < 6) {
+					if(builder.includeFoliage)
+						builder.mRenderer.sharedMaterials = new Material[7];
 					else
-						c.mRenderer.sharedMaterials = new Material[6];
+						builder.mRenderer.sharedMaterials = new Material[6];
 			}
 			
 			// All dirty flags are cleared so the next call keeps the materials that were just set.
-			c.updateRenderer = false;
-			c.defaultMaterialDirty = false;
-			c.foliageMaterialDirty = false;
-			c.includeFoliageDirty = false;
+			builder.updateRenderer = false;
+			builder.defaultMaterialDirty = false;
+			builder.foliageMaterialDirty = false;
+			builder.includeFoliageDirty = false;
 		}
 		else
 		{
@@ -883,17 +883,17 @@ public class LegacyPlatformBuilder
 
 	private void CheckMesh()
 	{
-		MeshFilter mf = c.gameObject.GetComponent<MeshFilter>();
+		MeshFilter mf = builder.gameObject.GetComponent<MeshFilter>();
 
 		// Rebuilds a platform that has stored point data but lost its mesh, for example after a
 		// copy. At least two points are needed to make a strip.
-		if(mf != null && mf.sharedMesh == null && c.points != null && c.points.Count > 1)
+		if(mf != null && mf.sharedMesh == null && builder.points != null && builder.points.Count > 1)
 		{
-			c.hidePoints = false;
+			builder.hidePoints = false;
 			UpdatePoints();
 			BuildMesh();
 
-			c.hidePoints = true;
+			builder.hidePoints = true;
 			UpdatePoints();
 		}
 	}

@@ -21,7 +21,7 @@ public class Platform : LegacyPlatformBuilder, IPlatformBuilder
 	public Platform(PlatformBuilder p, bool useLegacy)
 	{
 		transform = p.transform;
-		c = p;
+		builder = p;
 		useLegacyCode = useLegacy;
 	}
 
