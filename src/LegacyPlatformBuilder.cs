@@ -103,7 +103,7 @@ public class LegacyPlatformBuilder
 		GameObject[] points = new GameObject[components.Length];
 		for(int i = 0; i < components.Length; i++)
 		{
-			points[i] = ((PlatformPoint)components[i]).gameObject;
+			points[i] = components[i].gameObject;
 		}
 		
 		List<GameObject> newPoints = new List<GameObject>(points);
@@ -498,7 +498,7 @@ public class LegacyPlatformBuilder
 		mesh.RecalculateBounds();
 
 		Vector3[] meshVertices = mesh.vertices;
-		int meshSize = (int) (meshVertices.Length);
+		int meshSize = meshVertices.Length;
 		Vector2[] uv = new Vector2[meshSize];
 
 		// Side faces take UVs from XY and top/bottom faces from XZ, so textures tile in world
@@ -563,7 +563,7 @@ public class LegacyPlatformBuilder
 		mesh.RecalculateBounds();
 
 		Vector3[] meshVertices = mesh.vertices;
-		int meshSize = (int) (meshVertices.Length);
+		int meshSize = meshVertices.Length;
 		Vector2[] uv = new Vector2[meshSize];
 
 		for (int i = 0; i < meshSize; i++)
