@@ -52,9 +52,9 @@ public class LegacyPlatformBuilder
 		{
 			// Works on consecutive pairs: n points give n - 1 segments, and a single point draws
 			// nothing.
-			int totalPoints = points.Count - 1;
+			int totalSegments = points.Count - 1;
 
-			for(int i = 0; i < totalPoints; i++)
+			for(int i = 0; i < totalSegments; i++)
 			{
 				PlatformPoint startPoint = points[i].GetComponent<PlatformPoint>();
 				PlatformPoint endPoint = points[i + 1].GetComponent<PlatformPoint>();
